@@ -142,6 +142,7 @@ public class GameManager : MonoBehaviour {
 		} else {
 			RCC_Settings.Instance.useAccelerometerForSteering = false;
 		}
+		SelectControl ();
 	}
 
 	void ShowGear(){
