@@ -28,7 +28,8 @@ namespace UnityEngine.SceneManagement {
 		public static void LoadScene(string sceneName) => pending = scenes.FindIndex(s => s.name == sceneName);
 		public static Scene GetSceneAt(int index) => new Scene { name = scenes[loaded].name };
 
-		internal static void LoadPending() {
+		/// <summary>Host side: makes the pending scene now; each frame begins with this.</summary>
+		public static void LoadPending() {
 			if (pending < 0)
 				return;
 			loaded = pending;
