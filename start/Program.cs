@@ -64,7 +64,7 @@ public static partial class Program {
 			return;
 		}
 		object[] args = method.GetParameters().Select(p => Convert.ChangeType(words[1], p.ParameterType)).ToArray();
-		foreach (var (ui, wiredCall) in wired.Where(w => w.call == string.Join(" ", words) || w.call == words[0])) {
+		foreach (var (ui, _) in wired.Where(w => w.call == string.Join(" ", words) || w.call == words[0])) {
 			if (ui is Button button && !button.interactable) {
 				Console.WriteLine(line + ": the button is locked");
 				return;

@@ -19,7 +19,7 @@ public class RCC_CarControllerV3 : MonoBehaviour {
 	/// <summary>In km/h.</summary>
 	public float speed;
 	/// <summary>In m/s², m/s and degrees a second.</summary>
-	public float acceleration = 5, maxSpeed = 40, steering = 45;
+	const float acceleration = 5, maxSpeed = 40, steering = 45;
 
 	void Update() {
 		// The touch buttons are the game's CanvasController, read by the names of its flags.

@@ -323,7 +323,7 @@ namespace UnityEngine {
 	/// The host's part of the engine: the live objects and a frame loop of fixed 1/60 s steps.
 	/// </summary>
 	public static class Engine {
-		public const float FrameTime = 1 / 60f;
+		const float FrameTime = 1 / 60f;
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<Timer> timers = new List<Timer>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
