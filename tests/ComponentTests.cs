@@ -11,6 +11,7 @@ public class ComponentTests : Launched {
 	int builds;
 
 	void Scene(Action build) {
+		Launch();
 		builds = 0;
 		SceneManager.AddToBuild("Components", () => {
 			builds++;
