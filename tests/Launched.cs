@@ -19,7 +19,6 @@ public abstract class Launched {
 		Advertisement.fill = AdRequest.fill = true;
 		Advertisement.result = ShowResult.Finished;
 		Console.SetOut(printed);
-		Engine.Reset();
 	}
 
 	/// <summary>Starts the program as a player does: a fresh launch into the Menu.</summary>
