@@ -357,7 +357,7 @@ namespace UnityEngine {
 		}
 
 		/// <summary>Makes objects as a scene's are loaded: their fields are set before any Awake.</summary>
-		public static void Build(Action build) {
+		internal static void Build(Action build) {
 			bool outer = building;
 			building = true;
 			build();
