@@ -95,10 +95,10 @@ public class Ads : MonoBehaviour {
 
 	private void RequestBanner(int position) {
 		positionBanner = position;
-		// The old banner is hidden and unhooked before being replaced, so its load events no
-		// longer show or hide the new one.
+		// The old banner is destroyed and unhooked before being replaced, so no hidden views pile up
+		// and its load events no longer show or hide the new one.
 		if (bannerView != null) {
-			bannerView.Hide ();
+			bannerView.Destroy ();
 			bannerView.OnAdLoaded -= this.HandleAdLoaded;
 			bannerView.OnAdFailedToLoad -= this.HandleAdFailedToLoad;
 		}

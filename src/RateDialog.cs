@@ -56,9 +56,9 @@ public class RateDialog : MonoBehaviour
 		}
 
 		// Runs after the counter has been raised, so with answer 2 the prompt returns when the
-		// counter reaches 10; resetting it to 1 and the answer to 0 makes it show again from the
-		// next launch.
-		if (PlayerPrefs.GetInt("RateNumber", 0) == 10 && PlayerPrefs.GetInt("RateDialog", 0) != 1 && PlayerPrefs.GetInt("RateDialog", 0) == 2)
+		// counter reaches 10, or at once if it is past 10; resetting it to 1 and the answer to 0
+		// makes it show again from the next launch.
+		if (PlayerPrefs.GetInt("RateNumber", 0) >= 10 && PlayerPrefs.GetInt("RateDialog", 0) != 1 && PlayerPrefs.GetInt("RateDialog", 0) == 2)
 		{
 			/*Rate Each 10 Time*/
 			RatePanel.SetActive(true);
@@ -66,7 +66,7 @@ public class RateDialog : MonoBehaviour
 			PlayerPrefs.SetInt("RateDialog", 0);
 		}
 
-		if (PlayerPrefs.GetInt("RateNumber", 0) == 4 && PlayerPrefs.GetInt("RateDialog", 0) != 1 && PlayerPrefs.GetInt("RateDialog", 0) == 3)
+		if (PlayerPrefs.GetInt("RateNumber", 0) >= 4 && PlayerPrefs.GetInt("RateDialog", 0) != 1 && PlayerPrefs.GetInt("RateDialog", 0) == 3)
 		{
 			/*Rate Each 4 Time*/
 			RatePanel.SetActive(true);

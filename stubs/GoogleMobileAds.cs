@@ -50,6 +50,12 @@ namespace GoogleMobileAds.Api {
 				Console.WriteLine("[ad] banner at " + position + " hidden");
 			shown = false;
 		}
+
+		/// <summary>Releases the native view, which also takes it off the screen.</summary>
+		public void Destroy() {
+			shown = false;
+			Console.WriteLine("[ad] banner at " + position + " destroyed");
+		}
 	}
 
 	public class InterstitialAd {

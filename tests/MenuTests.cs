@@ -134,7 +134,7 @@ public class MenuTests : Launched {
 		Assert.Contains("[ad] banner shown at Top", printed.ToString());
 		printed.GetStringBuilder().Clear();
 		Act("Ads.ChangeBannerPosition 0", "Ads.ChangeBannerPosition 2", "Ads.HideBanner");
-		Assert.Equal("[ad] banner at Top hidden\n[ad] banner shown at Bottom\n[ad] banner at Bottom hidden\n[ad] banner shown at Top\n[ad] banner at Top hidden\n", printed.ToString().Replace("\r", ""));
+		Assert.Equal("[ad] banner at Top destroyed\n[ad] banner shown at Bottom\n[ad] banner at Bottom destroyed\n[ad] banner shown at Top\n[ad] banner at Top hidden\n", printed.ToString().Replace("\r", ""));
 	}
 
 	[Theory]
