@@ -53,7 +53,6 @@ namespace GoogleMobileAds.Api {
 
 		/// <summary>Releases the native view, which also takes it off the screen.</summary>
 		public void Destroy() {
-			shown = false;
 			Console.WriteLine("[ad] banner at " + position + " destroyed");
 		}
 	}
