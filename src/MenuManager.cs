@@ -403,7 +403,7 @@ public class MenuManager : MonoBehaviour
 		}
 
 		//Status Control
-		if (PlayerPrefs.GetInt("Control", 1) == 1)
+		if (PlayerPrefs.GetInt("Control", (int)Control.Arrow) == (int)Control.Arrow)
 		{
 			settingsPanel.control1.isOn = true;
 			settingsPanel.control2.isOn = false;
@@ -493,7 +493,7 @@ public class MenuManager : MonoBehaviour
 	{
 		settingsPanel.control1.isOn = true;
 		settingsPanel.control2.isOn = false;
-		PlayerPrefs.SetInt("Control", 1);
+		PlayerPrefs.SetInt("Control", (int)Control.Arrow);
 		Debug.Log("Control : 1");
 	}
 
@@ -501,7 +501,7 @@ public class MenuManager : MonoBehaviour
 	{
 		settingsPanel.control1.isOn = false;
 		settingsPanel.control2.isOn = true;
-		PlayerPrefs.SetInt("Control", 2);
+		PlayerPrefs.SetInt("Control", (int)Control.Tilt);
 		Debug.Log("Control : 2");
 	}
 
