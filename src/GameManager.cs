@@ -289,10 +289,9 @@ public class GameManager : MonoBehaviour {
 
 			Vector3 lastEuler = player.transform.localEulerAngles;
 			Vector3 lastPos = player.transform.position;
-			Vector3 nextPos = new Vector3 (lastPos.x, lastPos.y, lastPos.z);
 			// Keeping only yaw sets the car upright. It is lifted 1.6 m and stopped where it was.
 			player.GetComponent<Rigidbody> ().MoveRotation (Quaternion.Euler (0, lastEuler.y, 0));
-			player.GetComponent<Rigidbody> ().MovePosition (nextPos + Vector3.up * 1.6f);
+			player.GetComponent<Rigidbody> ().MovePosition (lastPos + Vector3.up * 1.6f);
 			player.GetComponent<Rigidbody> ().velocity = Vector3.zero;
 			player.GetComponent<Rigidbody> ().angularVelocity = Vector3.zero;
 			canReset = false;
